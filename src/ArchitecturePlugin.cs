@@ -131,11 +131,8 @@ internal static class ObjectDB_CopyOtherDB_ArchGate {
 [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
 internal static class Player_OnSpawned_ArchGate {
     private static System.Action report;
-    /// <summary>
-    /// Unlike the other OnSpawned hooks, this one has no local-player check, so HeavyGateWood.Again
-    /// runs for every spawned player.
-    /// </summary>
-    private static void Postfix() {
+    private static void Postfix(Player __instance) {
+        if (__instance != Player.m_localPlayer) { return; }
         try {
             ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.HeavyGateWood.Again();

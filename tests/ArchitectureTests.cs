@@ -107,6 +107,8 @@ public class ArchitectureTests : IClassFixture<Started> {
         Player.m_localPlayer = new GameObject("Player").AddComponent<Player>();
         foreach (Action rebuild in new Action[] { db.Awake, () => db.CopyOtherDB(db), Player.m_localPlayer.OnSpawned }) {
             hammer.Remove(piece);
+            new GameObject("Another player").AddComponent<Player>().OnSpawned();
+            Assert.DoesNotContain(piece, hammer);
             rebuild();
             Assert.Equal(reapplied, hammer.Contains(piece));
         }
