@@ -14,8 +14,7 @@ public static class GameScene {
         ObjectDB db = main.AddComponent<ObjectDB>();
         ZNetScene scene = main.AddComponent<ZNetScene>();
         ItemDrop wood = Item(db, "Wood"), iron = Item(db, "Iron");
-        ItemDrop hammer = Item(db, "Hammer");
-        hammer.m_itemData.m_shared.m_buildPieces = new PieceTable();
+        PieceTable table = Item(db, "Hammer").m_itemData.m_shared.m_buildPieces = new PieceTable();
         (string prefab, string name, ItemDrop item, int amount)[] pieces = {
             ("wood_ladder", "Wood ladder", wood, 3), ("wood_gate", "Wood gate", wood, 6),
             ("wood_fence", "Wood fence", wood, 2), ("iron_grate", "Iron gate", iron, 4),
@@ -27,9 +26,9 @@ public static class GameScene {
             piece.m_name = name;
             piece.m_description = "One of the game's own pieces.";
             piece.m_resources = new[] { new Piece.Requirement { m_resItem = item, m_amount = amount } };
-            hammer.m_itemData.m_shared.m_buildPieces.m_pieces.Add(piece.gameObject);
+            table.m_pieces.Add(piece.gameObject);
         }
-        scene.m_prefabs.AddRange(db.m_items.Concat(hammer.m_itemData.m_shared.m_buildPieces.m_pieces));
+        scene.m_prefabs.AddRange(db.m_items.Concat(table.m_pieces));
         return (main, db, scene);
     }
 
