@@ -39,7 +39,6 @@ internal static class ZNetScene_Awake_ArchLadder {
 /// </summary>
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
 internal static class ObjectDB_Awake_ArchLadder {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("balrond.astafaraios.BalrondFurnitureReborn")]
     private static void Postfix() {
@@ -53,7 +52,6 @@ internal static class ObjectDB_Awake_ArchLadder {
 
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
 internal static class ObjectDB_CopyOtherDB_ArchLadder {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("balrond.astafaraios.BalrondFurnitureReborn")]
     private static void Postfix() {
@@ -71,7 +69,6 @@ internal static class ObjectDB_CopyOtherDB_ArchLadder {
 /// </summary>
 [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
 internal static class Player_OnSpawned_ArchLadder {
-    private static System.Action report;
     private static void Postfix(Player __instance) {
         // Player.OnSpawned also fires for other players' characters; re-applying only for the
         // local player keeps the piece work to one pass per spawn.
@@ -104,7 +101,6 @@ internal static class ZNetScene_Awake_ArchGate {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
 internal static class ObjectDB_Awake_ArchGate {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
@@ -117,7 +113,6 @@ internal static class ObjectDB_Awake_ArchGate {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
 internal static class ObjectDB_CopyOtherDB_ArchGate {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
@@ -130,7 +125,6 @@ internal static class ObjectDB_CopyOtherDB_ArchGate {
 }
 [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
 internal static class Player_OnSpawned_ArchGate {
-    private static System.Action report;
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
@@ -160,7 +154,6 @@ internal static class ZNetScene_Awake_ArchFence {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
 internal static class ObjectDB_Awake_ArchFence {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("balrond.astafaraios.BalrondConstructions")]
     private static void Postfix() {
@@ -173,7 +166,6 @@ internal static class ObjectDB_Awake_ArchFence {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
 internal static class ObjectDB_CopyOtherDB_ArchFence {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("balrond.astafaraios.BalrondConstructions")]
     private static void Postfix() {
@@ -186,7 +178,6 @@ internal static class ObjectDB_CopyOtherDB_ArchFence {
 }
 [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
 internal static class Player_OnSpawned_ArchFence {
-    private static System.Action report;
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
@@ -216,7 +207,6 @@ internal static class ZNetScene_Awake_ArchGrand {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
 internal static class ObjectDB_Awake_ArchGrand {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
@@ -229,7 +219,6 @@ internal static class ObjectDB_Awake_ArchGrand {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
 internal static class ObjectDB_CopyOtherDB_ArchGrand {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
@@ -242,7 +231,6 @@ internal static class ObjectDB_CopyOtherDB_ArchGrand {
 }
 [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
 internal static class Player_OnSpawned_ArchGrand {
-    private static System.Action report;
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
@@ -272,7 +260,6 @@ internal static class ZNetScene_Awake_ArchBeam67 {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
 internal static class ObjectDB_Awake_ArchBeam67 {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     private static void Postfix() {
         try {
@@ -284,7 +271,6 @@ internal static class ObjectDB_Awake_ArchBeam67 {
 }
 [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
 internal static class ObjectDB_CopyOtherDB_ArchBeam67 {
-    private static System.Action report;
     [HarmonyPriority(Priority.Last)]
     private static void Postfix() {
         try {
@@ -296,7 +282,6 @@ internal static class ObjectDB_CopyOtherDB_ArchBeam67 {
 }
 [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
 internal static class Player_OnSpawned_ArchBeam67 {
-    private static System.Action report;
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
