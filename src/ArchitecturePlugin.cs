@@ -22,7 +22,7 @@ internal static class ZNetScene_Awake_ArchLadder {
         // Each ZNetScene.Awake postfix catches its own exceptions; one that escaped would abort
         // the Awake postfixes still to run.
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.LadderSix.Register(__instance);
             });
         } catch (Exception ex) { // never abort the rest of the Awake chain
@@ -43,7 +43,7 @@ internal static class ObjectDB_Awake_ArchLadder {
     [HarmonyAfter("balrond.astafaraios.BalrondFurnitureReborn")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.LadderSix.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: LadderSix ObjectDB.Awake", ex); }
@@ -56,7 +56,7 @@ internal static class ObjectDB_CopyOtherDB_ArchLadder {
     [HarmonyAfter("balrond.astafaraios.BalrondFurnitureReborn")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.LadderSix.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: LadderSix ObjectDB.CopyOtherDB", ex); }
@@ -74,7 +74,7 @@ internal static class Player_OnSpawned_ArchLadder {
         // local player keeps the piece work to one pass per spawn.
         if (__instance != Player.m_localPlayer) { return; }
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.LadderSix.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: LadderSix Player.OnSpawned", ex); }
@@ -91,7 +91,7 @@ internal static class ZNetScene_Awake_ArchGate {
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.HeavyGateWood.Register(__instance);
             });
         } catch (Exception ex) {
@@ -105,7 +105,7 @@ internal static class ObjectDB_Awake_ArchGate {
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.HeavyGateWood.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: HeavyGateWood ObjectDB.Awake", ex); }
@@ -117,7 +117,7 @@ internal static class ObjectDB_CopyOtherDB_ArchGate {
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.HeavyGateWood.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: HeavyGateWood CopyOtherDB", ex); }
@@ -128,7 +128,7 @@ internal static class Player_OnSpawned_ArchGate {
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.HeavyGateWood.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: HeavyGateWood OnSpawned", ex); }
@@ -144,7 +144,7 @@ internal static class ZNetScene_Awake_ArchFence {
     [HarmonyAfter("balrond.astafaraios.BalrondConstructions")]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.FenceSizes.Register(__instance);
             });
         } catch (Exception ex) {
@@ -158,7 +158,7 @@ internal static class ObjectDB_Awake_ArchFence {
     [HarmonyAfter("balrond.astafaraios.BalrondConstructions")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.FenceSizes.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: FenceSizes ObjectDB.Awake", ex); }
@@ -170,7 +170,7 @@ internal static class ObjectDB_CopyOtherDB_ArchFence {
     [HarmonyAfter("balrond.astafaraios.BalrondConstructions")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.FenceSizes.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: FenceSizes CopyOtherDB", ex); }
@@ -181,7 +181,7 @@ internal static class Player_OnSpawned_ArchFence {
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.FenceSizes.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: FenceSizes OnSpawned", ex); }
@@ -197,7 +197,7 @@ internal static class ZNetScene_Awake_ArchGrand {
     [HarmonyPriority(Priority.Last)]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.GrandGates.Register(__instance);
             });
         } catch (Exception ex) {
@@ -211,7 +211,7 @@ internal static class ObjectDB_Awake_ArchGrand {
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.GrandGates.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: GrandGates ObjectDB.Awake", ex); }
@@ -223,7 +223,7 @@ internal static class ObjectDB_CopyOtherDB_ArchGrand {
     [HarmonyAfter("blacks7ar.FineWoodBuildPieces")]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.GrandGates.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: GrandGates CopyOtherDB", ex); }
@@ -234,7 +234,7 @@ internal static class Player_OnSpawned_ArchGrand {
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.GrandGates.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: GrandGates OnSpawned", ex); }
@@ -250,7 +250,7 @@ internal static class ZNetScene_Awake_ArchBeam67 {
     [HarmonyBefore("doghaus.piecebalance")]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.Beam67.Register(__instance);
             });
         } catch (Exception ex) {
@@ -263,7 +263,7 @@ internal static class ObjectDB_Awake_ArchBeam67 {
     [HarmonyPriority(Priority.Last)]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.Beam67.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: Beam67 ObjectDB.Awake", ex); }
@@ -274,7 +274,7 @@ internal static class ObjectDB_CopyOtherDB_ArchBeam67 {
     [HarmonyPriority(Priority.Last)]
     private static void Postfix() {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.Beam67.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: Beam67 CopyOtherDB", ex); }
@@ -285,7 +285,7 @@ internal static class Player_OnSpawned_ArchBeam67 {
     private static void Postfix(Player __instance) {
         if (__instance != Player.m_localPlayer) { return; }
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausQoL.Beam67.Again();
             });
         } catch (Exception ex) { Quiet.Once("Architecture: Beam67 OnSpawned", ex); }
@@ -300,7 +300,7 @@ internal static class ZNetScene_Awake_ArchOctagon {
     [HarmonyPriority(Priority.High)]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausOctagon.OctagonRoofs.Register(__instance);
             });
         } catch (Exception ex) {
@@ -313,7 +313,7 @@ internal static class ZNetScene_Awake_ArchLonghouse {
     [HarmonyPriority(Priority.High)]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausLonghouse.LonghousePieces.Register(__instance);
             });
         } catch (Exception ex) {
@@ -326,7 +326,7 @@ internal static class ZNetScene_Awake_ArchArch {
     [HarmonyPriority(Priority.High)]
     private static void Postfix(ZNetScene __instance) {
         try {
-            ModSplit.Shell("doghaus.architecture", ArchitecturePlugin.Log, null, delegate {
+            ModSplit.Shell(ArchitecturePlugin.GUID, ArchitecturePlugin.Log, null, delegate {
             	DogHausArch.ArchPieces.Register(__instance);
             });
         } catch (Exception ex) {
@@ -346,7 +346,7 @@ internal static class Hud_SetupPieceInfo_ArchLabel {
         // This postfix has no try/catch; LabelPiece gets the plugin GUID and decides from it which
         // pieces receive the label.
         DogHausBalance.ModSplit.LabelPiece(
-        	"doghaus.architecture", __instance, piece);
+        	ArchitecturePlugin.GUID, __instance, piece);
     }
 }
 
