@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BepInEx;
 using BepInEx.Logging;
 using HarmonyLib;
@@ -80,7 +81,16 @@ public static class ModSplit {
     private static readonly Dictionary<Piece, (string Guid, string Name)> Owners = new Dictionary<Piece, (string Guid, string Name)>();
     private static (string Guid, string Name)? shell;
 
-    public static bool WmatLoaded => AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "WhichModAddedThis");
+    // True once WhichModAddedThis is loaded, also when it loads after this class; worked out once
+    // and not on each Hud call.
+    public static bool WmatLoaded { get; private set; }
+
+    static ModSplit() {
+        AppDomain.CurrentDomain.AssemblyLoad += (_, e) => WmatLoaded |= IsWmat(e.LoadedAssembly);
+        WmatLoaded |= AppDomain.CurrentDomain.GetAssemblies().Any(IsWmat);
+    }
+
+    private static bool IsWmat(Assembly assembly) => assembly.GetName().Name == "WhichModAddedThis";
 
     public static void Shell(string guid, ManualLogSource log, Action report, Action body) {
         shell = (guid, log.SourceName);
